@@ -1,0 +1,140 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System.IO;
+
+/// <summary>
+/// Reads CSV text assets from Resources; the first line of each file is a header and is skipped.
+/// </summary>
+public class ResourceLoader
+{
+    public static void LoadLikesDislikes(List<string> likesOrDislikesList, List<string> likesOnlyList, List<string> dislikesOnlyList)
+    {
+
+    }
+
+    public static void LoadTextMessages(List<string> godMessages, List<string> satanMessages)
+    {
+        TextAsset txtAsset = Resources.Load<TextAsset>("messages");
+
+        using (StringReader strReader = new StringReader(txtAsset.text))
+        {
+            string curLine;
+            string[] temp = { "", "" };
+            curLine = strReader.ReadLine();
+
+            while ((curLine = strReader.ReadLine()) != null)
+            {
+                // Plain comma split, so a comma inside a message would shift the columns.
+                temp = curLine.Split(',');
+                if (temp[0] != string.Empty)
+                {
+                    godMessages.Add(temp[0]);
+                }
+                // Lines need at least two columns or indexing temp[1] throws.
+                if (temp[1] != string.Empty)
+                {
+                    satanMessages.Add(temp[1]);
+                }
+            }
+        }
+    }
+
+    public static void LoadCharacters(List<ProfileStats> characterList)
+    {
+        TextAsset txtAsset = Resources.Load<TextAsset>("characters");
+
+        using (StringReader strReader = new StringReader(txtAsset.text))
+        {
+            string curLine;
+            string[] temp = { "", "", "", "" };
+            curLine = strReader.ReadLine();
+
+            while ((curLine = strReader.ReadLine()) != null)
+            {
+                temp = curLine.Split(',');
+                if (temp[0] != string.Empty)
+                {
+                    // Rows need five columns; age must parse as an integer or loading throws.
+                    characterList.Add(new ProfileStats() { name = temp[0], gender = temp[1], age = int.Parse(temp[2]), causeOfDeath = temp[3], attributes = new List<Attribute>(), profilePicID = temp[4]});
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Sprite names sort by prefix: M or F with a digit after go to those lists, NB goes to
+    /// non-binary, everything else to custom.
+    /// </summary>
+    public static void LoadFaces(List<Sprite> maleFaces, List<Sprite> femaleFaces, List<Sprite> nonBinaryFaces, List<Sprite> customizedFaces)
+    {
+        //LOAD FACES
+        Object[] loadedGodsAndSatans = Resources.LoadAll<Sprite>("heads/");
+        foreach(var obj in loadedGodsAndSatans)
+        {
+            int temp = 0;
+            // Names shorter than two characters throw when the second character is read.
+            if (obj.name[0] == 'M')
+            {
+                if (int.TryParse(obj.name[1].ToString(), out temp))
+                {
+                    maleFaces.Add(obj as Sprite);
+                }
+                else
+                {
+                    customizedFaces.Add(obj as Sprite);
+                }
+            }
+            else if (obj.name[0] == 'F')
+            {
+                if (int.TryParse(obj.name[1].ToString(), out temp))
+                {
+                    femaleFaces.Add(obj as Sprite);
+                }
+                else
+                {
+                    customizedFaces.Add(obj as Sprite);
+                }
+            }
+            else if (obj.name[0] == 'N' && obj.name[1] == 'B')
+            {
+                nonBinaryFaces.Add(obj as Sprite);
+            }
+            else
+            {
+                customizedFaces.Add(obj as Sprite);
+            }
+        }
+    }
+
+    public static void ReadAttributeSpreadsheet(List<Attribute> goodAttributes, List<Attribute> badAttributes, List<Attribute> neturalAttributes)
+    {
+        TextAsset txtAsset = Resources.Load<TextAsset>("attributes");
+
+        using (StringReader strReader = new StringReader(txtAsset.text))
+        {
+            string curLine;
+            string[] temp = { "", "", "", "", "", "" };
+            curLine = strReader.ReadLine();
+
+            while ((curLine = strReader.ReadLine()) != null)
+            {
+                // Columns: good text and value, bad text and value, an ignored fifth column, then
+                // neutral text.
+                temp = curLine.Split(',');
+                if (temp[0] != string.Empty)
+                {
+                    goodAttributes.Add(new Attribute(temp[0], int.Parse(temp[1])));
+                }
+                if (temp[2] != string.Empty)
+                {
+                    badAttributes.Add(new Attribute(temp[2], int.Parse(temp[3])));
+                }
+                // Lines need six columns or temp[5] throws.
+                if (temp[5] != string.Empty)
+                {
+                    neturalAttributes.Add(new Attribute(temp[5], 0));
+                }
+            }
+        }
+    }
+}
