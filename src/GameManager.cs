@@ -304,7 +304,7 @@ public class GameManager : MonoBehaviour
                 endDayGrade = (Grade)i;
             }
         }
-        endDayPanel.GetComponentsInChildren<TextMeshProUGUI>()[1].text = "Correct Choices: " + correctChoicesForDay / 10 * 100 + "%";
+        endDayPanel.GetComponentsInChildren<TextMeshProUGUI>()[1].text = "Correct Choices: " + correctChoicesForDay * 10 + "%";
         endDayPanel.SetActive(true);
         bDisplayingEndDayScreen = true;
         // The smaller queue becomes the reduction; with heaven 6 and hell 9, heaven eases to 0 and
