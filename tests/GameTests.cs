@@ -36,6 +36,10 @@ public class GameTests
     private static void Judge(bool toHeaven) => Player.Run(toHeaven ? "drag 500" : "drag 100");
     private static void JudgeRightly() => Judge(Margin(Top) >= 0);
 
+    // Every other card is judged wrongly where it can be, while the queue it fills stays clear of the maximum.
+    private static bool JudgeWronglyNow(int card, int margin) =>
+        card % 2 == 1 && margin != 0 && Queue(margin < 0).value + Math.Abs(margin) + 10 < Player.QueueMaximum;
+
     /// <summary>
     /// What the scripts and the stand-in print while the command runs.
     /// </summary>
@@ -97,8 +101,7 @@ public class GameTests
         {
             Profile card = Top;
             int margin = Margin(card);
-            // Every other card is judged wrongly where it can be, while its queue stays clear of the maximum.
-            bool wrong = i % 2 == 1 && margin != 0 && Queue(margin < 0).value + Math.Abs(margin) + 10 < Player.QueueMaximum;
+            bool wrong = JudgeWronglyNow(i, margin);
             bool toHeaven = wrong ? margin < 0 : margin >= 0;
             float before = Queue(toHeaven).value;
             string said = Said(() => Judge(toHeaven));
@@ -153,7 +156,7 @@ public class GameTests
         for (int i = 0; i < 10; i++)
         {
             int margin = Margin(Top);
-            bool wrong = i % 2 == 1 && margin != 0 && Queue(margin < 0).value + Math.Abs(margin) + 10 < Player.QueueMaximum;
+            bool wrong = JudgeWronglyNow(i, margin);
             right += wrong ? 0 : 1;
             Judge(wrong ? margin < 0 : margin >= 0);
         }
