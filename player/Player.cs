@@ -14,7 +14,7 @@ using UnityEngine.UI;
 public static class Player
 {
     public const float Step = 1f / 60;
-    public const float QueueMaximum = 25;
+    public const float QueueMaximum = 50;
     public const float ClipLength = 1;
     private const string Commands = "Commands: login, drag X, touch X, next, pause, resume, restart, quit, wait S\n";
 

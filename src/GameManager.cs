@@ -242,10 +242,10 @@ public class GameManager : MonoBehaviour
                 StartCoroutine(DisplayEndDayScreen());
             }
         }
-        else if (bDisplayingEndDayScreen && !bDisplayWonGameScreen)
+        else if (bDisplayingEndDayScreen && !bDisplayWonGameScreen && !bProfilesCreated)
         {
-            // Eases each queue toward its day-end value minus the reduction; at 5 per second it
-            // closes most of the gap in under a second.
+            // Once DisplayEndDayScreen has snapshotted the queues, eases each toward its day-end
+            // value minus the reduction; at 5 per second it closes most of the gap in under a second.
             heavenQueue = Mathf.Lerp(heavenQueue, oldHeavenQueue - reductionAmount, 5.0f * Time.deltaTime);
             hellQueue = Mathf.Lerp(hellQueue, oldHellQueue - reductionAmount, 5.0f * Time.deltaTime);
             RefreshQueueUI();

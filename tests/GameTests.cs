@@ -173,17 +173,22 @@ public class GameTests
     public void AFullQueueEndsTheGame(bool toHeaven, string text)
     {
         Login();
-        // Everything one way: each card adds at least one, a wrong one its margin; a day that falls short starts over.
+        // Everything one way: each card adds at least one, a wrong one its margin, and the day's end keeps the
+        // difference; a game won first starts over.
         for (int tries = 0; !Player.endGamePanel.activeSelf; tries++)
         {
             Assert.True(tries < 2000);
-            if (Top)
+            if (Player.wonPanel.activeSelf)
+            {
+                Player.Run("restart");
+            }
+            else if (Top)
             {
                 Judge(toHeaven || Top.stats.name == "Laika");
             }
             else
             {
-                Player.Run("restart");
+                Player.Run(Player.endDayPanel.activeSelf ? "next" : "wait 0.2");
             }
         }
         Assert.Contains("[Game over] " + text + "\n", Player.Show());
@@ -193,14 +198,22 @@ public class GameTests
     public void FourDaysOfRightChoicesWinTheGame()
     {
         Login();
+        float hell = 0, heaven = 0;
         for (int day = 1; day <= 4; day++)
         {
             Assert.False(Player.wonPanel.activeSelf);
             while (Top)
             {
+                heaven += Margin(Top) >= 0 ? 1 : 0;
+                hell += Margin(Top) < 0 ? 1 : 0;
                 JudgeRightly();
             }
-            Player.Run("wait 0.2");
+            // The day's end settles the queues: the smaller one comes off both.
+            float settled = Math.Min(hell, heaven);
+            (hell, heaven) = (hell - settled, heaven - settled);
+            Player.Run("wait 2");
+            Assert.Equal(hell, Player.hellSlider.value, 1);
+            Assert.Equal(heaven, Player.heavenSlider.value, 1);
             Player.Run("next");
         }
         Assert.Contains("[Won]", Player.Show());
