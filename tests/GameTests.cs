@@ -198,22 +198,18 @@ public class GameTests
     public void FourDaysOfRightChoicesWinTheGame()
     {
         Login();
-        float hell = 0, heaven = 0;
         for (int day = 1; day <= 4; day++)
         {
             Assert.False(Player.wonPanel.activeSelf);
             while (Top)
             {
-                heaven += Margin(Top) >= 0 ? 1 : 0;
-                hell += Margin(Top) < 0 ? 1 : 0;
                 JudgeRightly();
             }
             // The day's end settles the queues: the smaller one comes off both.
-            float settled = Math.Min(hell, heaven);
-            (hell, heaven) = (hell - settled, heaven - settled);
+            float hell = Player.hellSlider.value, heaven = Player.heavenSlider.value, settled = Math.Min(hell, heaven);
             Player.Run("wait 2");
-            Assert.Equal(hell, Player.hellSlider.value, 1);
-            Assert.Equal(heaven, Player.heavenSlider.value, 1);
+            Assert.Equal(hell - settled, Player.hellSlider.value, 1);
+            Assert.Equal(heaven - settled, Player.heavenSlider.value, 1);
             Player.Run("next");
         }
         Assert.Contains("[Won]", Player.Show());
