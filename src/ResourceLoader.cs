@@ -68,40 +68,39 @@ public class ResourceLoader
     public static void LoadFaces(List<Sprite> maleFaces, List<Sprite> femaleFaces, List<Sprite> nonBinaryFaces, List<Sprite> customizedFaces)
     {
         //LOAD FACES
-        Object[] loadedGodsAndSatans = Resources.LoadAll<Sprite>("heads/");
-        foreach(var obj in loadedGodsAndSatans)
+        Sprite[] loadedFaces = Resources.LoadAll<Sprite>("heads/");
+        foreach(var face in loadedFaces)
         {
-            int temp = 0;
             // Names shorter than two characters throw when the second character is read.
-            if (obj.name[0] == 'M')
+            if (face.name[0] == 'M')
             {
-                if (int.TryParse(obj.name[1].ToString(), out temp))
+                if (int.TryParse(face.name[1].ToString(), out _))
                 {
-                    maleFaces.Add(obj as Sprite);
+                    maleFaces.Add(face);
                 }
                 else
                 {
-                    customizedFaces.Add(obj as Sprite);
+                    customizedFaces.Add(face);
                 }
             }
-            else if (obj.name[0] == 'F')
+            else if (face.name[0] == 'F')
             {
-                if (int.TryParse(obj.name[1].ToString(), out temp))
+                if (int.TryParse(face.name[1].ToString(), out _))
                 {
-                    femaleFaces.Add(obj as Sprite);
+                    femaleFaces.Add(face);
                 }
                 else
                 {
-                    customizedFaces.Add(obj as Sprite);
+                    customizedFaces.Add(face);
                 }
             }
-            else if (obj.name[0] == 'N' && obj.name[1] == 'B')
+            else if (face.name[0] == 'N' && face.name[1] == 'B')
             {
-                nonBinaryFaces.Add(obj as Sprite);
+                nonBinaryFaces.Add(face);
             }
             else
             {
-                customizedFaces.Add(obj as Sprite);
+                customizedFaces.Add(face);
             }
         }
     }
