@@ -393,17 +393,17 @@ public class GameManager : MonoBehaviour
     private void GenerateAttributeList(ProfileStats profileStats)
     {
         int randomIndex = 0;
-        List<Attribute> tempList = new List<Attribute>();
-        tempList.AddRange(goodAttributes);
-        tempList.AddRange(badAttributes);
-        tempList.AddRange(neturalAttributes);
+        List<Attribute> attributePool = new List<Attribute>();
+        attributePool.AddRange(goodAttributes);
+        attributePool.AddRange(badAttributes);
+        attributePool.AddRange(neturalAttributes);
 
         for (int i = 0; i < 5; i++)
         {
-            randomIndex = randomGenerator.Next(tempList.Count);
-            profileStats.attributes.Add(tempList[randomIndex]);
+            randomIndex = randomGenerator.Next(attributePool.Count);
+            profileStats.attributes.Add(attributePool[randomIndex]);
         }
-        tempList.Clear();
+        attributePool.Clear();
         profileStats.attributes.Shuffle();
     }
 

@@ -19,21 +19,21 @@ public class ResourceLoader
         using (StringReader strReader = new StringReader(txtAsset.text))
         {
             string curLine;
-            string[] temp = { "", "" };
+            string[] columns;
             curLine = strReader.ReadLine();
 
             while ((curLine = strReader.ReadLine()) != null)
             {
                 // Plain comma split, so a comma inside a message would shift the columns.
-                temp = curLine.Split(',');
-                if (temp[0] != string.Empty)
+                columns = curLine.Split(',');
+                if (columns[0] != string.Empty)
                 {
-                    godMessages.Add(temp[0]);
+                    godMessages.Add(columns[0]);
                 }
-                // Lines need at least two columns or indexing temp[1] throws.
-                if (temp[1] != string.Empty)
+                // Lines need at least two columns or indexing columns[1] throws.
+                if (columns[1] != string.Empty)
                 {
-                    satanMessages.Add(temp[1]);
+                    satanMessages.Add(columns[1]);
                 }
             }
         }
@@ -46,16 +46,16 @@ public class ResourceLoader
         using (StringReader strReader = new StringReader(txtAsset.text))
         {
             string curLine;
-            string[] temp = { "", "", "", "" };
+            string[] columns;
             curLine = strReader.ReadLine();
 
             while ((curLine = strReader.ReadLine()) != null)
             {
-                temp = curLine.Split(',');
-                if (temp[0] != string.Empty)
+                columns = curLine.Split(',');
+                if (columns[0] != string.Empty)
                 {
                     // Rows need five columns; age must parse as an integer or loading throws.
-                    characterList.Add(new ProfileStats() { name = temp[0], gender = temp[1], age = int.Parse(temp[2]), causeOfDeath = temp[3], attributes = new List<Attribute>(), profilePicID = temp[4]});
+                    characterList.Add(new ProfileStats() { name = columns[0], gender = columns[1], age = int.Parse(columns[2]), causeOfDeath = columns[3], attributes = new List<Attribute>(), profilePicID = columns[4]});
                 }
             }
         }
@@ -112,26 +112,26 @@ public class ResourceLoader
         using (StringReader strReader = new StringReader(txtAsset.text))
         {
             string curLine;
-            string[] temp = { "", "", "", "", "", "" };
+            string[] columns;
             curLine = strReader.ReadLine();
 
             while ((curLine = strReader.ReadLine()) != null)
             {
                 // Columns: good text and value, bad text and value, an ignored fifth column, then
                 // neutral text.
-                temp = curLine.Split(',');
-                if (temp[0] != string.Empty)
+                columns = curLine.Split(',');
+                if (columns[0] != string.Empty)
                 {
-                    goodAttributes.Add(new Attribute(temp[0], int.Parse(temp[1])));
+                    goodAttributes.Add(new Attribute(columns[0], int.Parse(columns[1])));
                 }
-                if (temp[2] != string.Empty)
+                if (columns[2] != string.Empty)
                 {
-                    badAttributes.Add(new Attribute(temp[2], int.Parse(temp[3])));
+                    badAttributes.Add(new Attribute(columns[2], int.Parse(columns[3])));
                 }
-                // Lines need six columns or temp[5] throws.
-                if (temp[5] != string.Empty)
+                // Lines need six columns or columns[5] throws.
+                if (columns[5] != string.Empty)
                 {
-                    neturalAttributes.Add(new Attribute(temp[5], 0));
+                    neturalAttributes.Add(new Attribute(columns[5], 0));
                 }
             }
         }
