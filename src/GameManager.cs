@@ -256,7 +256,7 @@ public class GameManager : MonoBehaviour
         {
             sighTimer = sighTimerCountdown;
             // Next(50) < 20 plays a sigh about two times in five, checked every ten seconds.
-            bool bPlaySound = randomGenerator.Next(50) < 20 ? true : false;
+            bool bPlaySound = randomGenerator.Next(50) < 20;
             if (bPlaySound)
             {
                 AudioManager.Instance.PlayRandomSigh(0.7f);
