@@ -363,14 +363,14 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Always deals ten regardless of num; indices line up with createdProfiles only because the
+    /// Deals num profiles; indices line up with createdProfiles only because the
     /// list is empty when called.
     /// </summary>
     private void GetProfileStack(int num)
     {
         int randomIndex = 0;
 
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < num; i++)
         {
             randomIndex = randomGenerator.Next(characterList.Count);
             createdProfiles.Add(Instantiate(ProfilePrefab, profilesContainer.transform));
